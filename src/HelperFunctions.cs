@@ -36,6 +36,12 @@ namespace CustomTiles
                     rects[0] = new Rect(0,0, TileSize, TileSize);
                     totalRect = new Rect(0, 0, TileSize ,TileSize);
                     break;
+                case TileLayouts.TwoxOne:
+                    rects = new Rect[2];
+                    rects[0] = new Rect(0, 0, 172, 172);
+                    rects[1] = new Rect(TileSize, 0, 172, 172);
+                    totalRect = new Rect(0, 0, TileSize * 2, TileSize);
+                    break;
                 case TileLayouts.OnexTwo:
                     rects = new Rect[2];
                     // The first piece is 172 high while its neighbour starts at 173, so the two
@@ -213,11 +219,11 @@ namespace CustomTiles
             {
                 SourceImageRects = new Rect[6];
                 // Photos at least about two-thirds as wide as tall take their piece size from the
-                // height and are centred on the width. Narrower photos take it from the width and
-                // are centred vertically over three piece-heights.
+                // height, and the two-piece block is centred on the width. Narrower photos take it
+                // from the width and are centred vertically over three piece-heights.
                 if (aspectRatio >= .67)
                 {
-                    double xx = ComputeStartingPointFor(SourceWidth, SourceHeight / 3); double yy = 0;
+                    double xx = ComputeStartingPointFor(SourceWidth, (SourceHeight / 3) * 2); double yy = 0;
                     double w = SourceHeight / 3; double h = SourceHeight / 3;
 
                     SourceImageRects[0] = new Rect(xx, yy, w, h);
