@@ -32,6 +32,7 @@ namespace Phone
             this.folder = Path.GetFullPath(folder);
             this.output = output;
             Directory.CreateDirectory(Path.Combine(this.folder, "Pictures"));
+            Directory.CreateDirectory(Path.Combine(this.folder, "IsolatedStore", "Shared", "ShellContent"));
             Start("/");
         }
 

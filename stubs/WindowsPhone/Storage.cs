@@ -26,7 +26,6 @@ namespace System.IO.IsolatedStorage
 
         public static IsolatedStorageFile GetUserStoreForApplication()
         {
-            Directory.CreateDirectory(Path.Combine(Root, "Shared", "ShellContent"));
             return new IsolatedStorageFile();
         }
 
