@@ -135,7 +135,7 @@ namespace Phone
             {
                 box.Text = words.Length > 2 ? words[2] : "";
             }
-            else if (command == "save" && words.Length > 2 && Find(words[1]) is Image image && image.Source is WriteableBitmap bitmap)
+            else if (command == "save" && words.Length > 2 && Find(words[1]) is Image image && image.Source is BitmapSource bitmap)
             {
                 using (var file = File.Create(words[2])) bitmap.SavePng(file);
             }

@@ -53,6 +53,24 @@ namespace System.Windows.Media.Imaging
         /// One int a pixel, 0xAARRGGBB, row by row.
         /// </summary>
         public int[] Pixels { get; protected set; } = new int[0];
+
+        internal void SavePng(Stream targetStream)
+        {
+            new ImageWriter().WritePng(Rgba(), PixelWidth, PixelHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, targetStream);
+        }
+
+        internal byte[] Rgba()
+        {
+            var data = new byte[Pixels.Length * 4];
+            for (int i = 0; i < Pixels.Length; i++)
+            {
+                data[i * 4] = (byte)(Pixels[i] >> 16);
+                data[i * 4 + 1] = (byte)(Pixels[i] >> 8);
+                data[i * 4 + 2] = (byte)Pixels[i];
+                data[i * 4 + 3] = (byte)(Pixels[i] >> 24);
+            }
+            return data;
+        }
     }
 
     public class BitmapImage : BitmapSource
@@ -125,24 +143,6 @@ namespace System.Windows.Media.Imaging
             var sized = new WriteableBitmap(targetWidth, targetHeight);
             sized.Blit(new Rect(0, 0, targetWidth, targetHeight), this, new Rect(0, 0, PixelWidth, PixelHeight));
             new ImageWriter().WriteJpg(sized.Rgba(), targetWidth, targetHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, targetStream, quality);
-        }
-
-        internal void SavePng(Stream targetStream)
-        {
-            new ImageWriter().WritePng(Rgba(), PixelWidth, PixelHeight, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, targetStream);
-        }
-
-        private byte[] Rgba()
-        {
-            var data = new byte[Pixels.Length * 4];
-            for (int i = 0; i < Pixels.Length; i++)
-            {
-                data[i * 4] = (byte)(Pixels[i] >> 16);
-                data[i * 4 + 1] = (byte)(Pixels[i] >> 8);
-                data[i * 4 + 2] = (byte)Pixels[i];
-                data[i * 4 + 3] = (byte)(Pixels[i] >> 24);
-            }
-            return data;
         }
     }
 }
