@@ -154,10 +154,10 @@ namespace Phone
             int index;
             var parts = name.Split(' ');
             if (parts.Length == 2 && Find(parts[0]) is ItemsControl list && int.TryParse(parts[1], out index) && index >= 0 && index < list.Generated.Count)
-                button = Visible(list.Generated[index], 0).Select(pair => pair.Key).OfType<Button>().FirstOrDefault();
+                button = Elements(list.Generated[index]).OfType<Button>().FirstOrDefault();
             else
-                button = Visible(Page, 0).Select(pair => pair.Key).OfType<Button>().FirstOrDefault(b => b.Name == name || Equals(b.Content, name));
-            var menu = Page.ApplicationBar?.Buttons.Concat(Page.ApplicationBar.MenuItems).Cast<ApplicationBarMenuItem>().FirstOrDefault(m => m.Text == name);
+                button = Elements(Page).OfType<Button>().FirstOrDefault(b => b.Name == name || Equals(b.Content, name));
+            var menu = AppBar().FirstOrDefault(m => m.Text == name);
             if (button == null && menu == null) output.WriteLine("Nothing to tap: " + name);
             else if (!(button?.IsEnabled ?? menu.IsEnabled)) output.WriteLine("Disabled: " + name);
             else if (button != null) Guard(button.OnClick);
@@ -166,7 +166,21 @@ namespace Phone
 
         private FrameworkElement Find(string name)
         {
-            return Visible(Page, 0).Select(pair => pair.Key).FirstOrDefault(element => element.Name == name);
+            return Elements(Page).FirstOrDefault(element => element.Name == name);
+        }
+
+        private static IEnumerable<FrameworkElement> Elements(FrameworkElement root)
+        {
+            return Visible(root, 0).Select(pair => pair.Key);
+        }
+
+        /// <summary>
+        /// The app bar's buttons, then its menu items.
+        /// </summary>
+        private IEnumerable<ApplicationBarMenuItem> AppBar()
+        {
+            var bar = Page.ApplicationBar;
+            return bar == null ? Enumerable.Empty<ApplicationBarMenuItem>() : bar.Buttons.Concat(bar.MenuItems).Cast<ApplicationBarMenuItem>();
         }
 
         /// <summary>
@@ -185,8 +199,8 @@ namespace Phone
         /// </summary>
         public string Screen()
         {
-            var screen = new StringBuilder();
             if (Page == null) return "(the app is closed)\n";
+            var screen = new StringBuilder();
             foreach (var pair in Visible(Page, 0))
             {
                 var element = pair.Key;
@@ -202,7 +216,7 @@ namespace Phone
                 if (value != null) screen.Append(": ").Append(value);
                 screen.AppendLine(element.IsEnabled ? "" : " (disabled)");
             }
-            foreach (ApplicationBarMenuItem item in Page.ApplicationBar?.Buttons.Concat(Page.ApplicationBar.MenuItems) ?? Enumerable.Empty<object>())
+            foreach (var item in AppBar())
                 screen.AppendLine("app bar " + item.GetType().Name + ": " + item.Text + (item.IsEnabled ? "" : " (disabled)"));
             return screen.ToString();
         }
