@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.IO.IsolatedStorage;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
@@ -449,8 +450,8 @@ namespace CustomTiles
                     App.Settings.ActionsDictionary.Keys.CopyTo(keys, 0);
                     foreach (var s in keys)
                     {
-                        // A group's action is kept only while its piece 0 is still pinned.
-                        if (!foundTile.ContainsKey(s + ".0"))
+                        // A group's action is kept while any of its pieces is still pinned.
+                        if (!foundTile.Keys.Any(key => key.StartsWith(s + ".")))
                         {
                             App.Settings.ActionsDictionary.Remove(s);
                         }

@@ -65,15 +65,14 @@ namespace CustomTiles.Tests
         }
 
         [Fact]
-        public void TileWhoseActionWasCleanedAwayRunsNothing()
+        public void PieceLeftPinnedKeepsItsGroupsActionThroughCleanUp()
         {
             var phone = new TestPhone();
             phone.Choose(1, 0);
             phone.Run("pick TileActionList 6", "tap pin", "tap List1 0", "tap List1 1", "back", "unpin 1");
             Pin(phone, 7);
-            Assert.False(App.Settings.ActionsDictionary.ContainsKey("0"));
             Assert.Equal("MainPage", phone.Run("launch 1")[0]);
-            Assert.Equal("", phone.TakeOutput());
+            Assert.Equal("ConnectionSettingsTask ConnectionSettingsType=\"WiFi\"", phone.TakeOutput());
         }
 
         [Fact]

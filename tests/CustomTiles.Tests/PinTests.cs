@@ -98,8 +98,9 @@ namespace CustomTiles.Tests
         }
 
         /// <summary>
-        /// Clean-up keeps a pinned piece's front and back images, and an action while its part 0
-        /// is pinned; SaveAction keeps a group's first action; new groups take the lowest free ID.
+        /// Clean-up keeps a pinned piece's front and back images, and an action while any piece of
+        /// its group is pinned; SaveAction keeps a group's first action; new groups take the lowest
+        /// free ID.
         /// </summary>
         [Fact]
         public void PinningRules()
@@ -112,9 +113,11 @@ namespace CustomTiles.Tests
             HelperFunctions.SaveAction("0", new TileAction { Action = ActionType.DialNumber });
             HelperFunctions.SaveAction("0", new TileAction { Action = ActionType.SendSMS });
             HelperFunctions.SaveAction("3", new TileAction());
+            HelperFunctions.SaveAction("4", new TileAction());
             HelperFunctions.RemovedUnusedTiles();
             Assert.Equal(new[] { "0.0.b.jpg", "0.0.jpg" }, Directory.GetFiles(ShellContent(phone, "")).Select(Path.GetFileName).OrderBy(name => name));
-            Assert.Equal(ActionType.DialNumber, App.Settings.ActionsDictionary.Single().Value.Action);
+            Assert.Equal(new[] { "0", "3" }, App.Settings.ActionsDictionary.Keys.OrderBy(key => key));
+            Assert.Equal(ActionType.DialNumber, App.Settings.ActionsDictionary["0"].Action);
             Assert.Equal("1", HelperFunctions.GetUniqueID());
         }
     }
