@@ -269,11 +269,14 @@ namespace CustomTiles
             srcImg.CreateOptions = BitmapCreateOptions.None;
             var s = photo.GetImage();
             if (s == null) return null;
-            srcImg.SetSource(s);
-            s.Seek(0, SeekOrigin.Begin);
-            var bi = new WriteableBitmap(srcImg);
+            using (s)
+            {
+                srcImg.SetSource(s);
+                s.Seek(0, SeekOrigin.Begin);
+                var bi = new WriteableBitmap(srcImg);
 
-            return bi;
+                return bi;
+            }
         }
 
         /// <summary>
@@ -511,8 +514,10 @@ namespace CustomTiles
                         break;
                     case ActionType.OpenWeb:
                         var q = new WebBrowserTask();
-                        // RelativeOrAbsolute accepts the stored text even when it has no scheme.
+                        // RelativeOrAbsolute accepts the stored text even when it has no scheme;
+                        // the browser then gets it as an http address.
                         q.Uri = new Uri(action.OpenUrl, UriKind.RelativeOrAbsolute);
+                        if (!q.Uri.IsAbsoluteUri) q.Uri = new Uri("http://" + action.OpenUrl);
                         q.Show();
                         break;
                     case ActionType.SendSMS:

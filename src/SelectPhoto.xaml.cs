@@ -93,9 +93,12 @@ namespace CustomTiles
                     BitmapImage bm = new BitmapImage();
                     Stream s = Photo.GetThumbnail();
                     if (s == null) return null;
-                    bm.SetSource(s);
-                    s.Seek(0, SeekOrigin.Begin);
-                    return bm;
+                    using (s)
+                    {
+                        bm.SetSource(s);
+                        s.Seek(0, SeekOrigin.Begin);
+                        return bm;
+                    }
                 }
                 catch
                 {
