@@ -287,7 +287,7 @@ namespace CustomTiles
         {
             // Cleanup runs before a new ID is picked, so files and actions from unpinned tiles are
             // cleared first.
-            RemovedUnusedTiles();
+            RemoveUnusedTiles();
 
             if (layout == TileLayouts.OnexOne)
             {
@@ -315,7 +315,7 @@ namespace CustomTiles
             // first piece.
             SaveAction(TileGroupId, App.Settings.Action);
 
-            // Piece IDs take the form "group.index", such as "3.1". RemovedUnusedTiles rebuilds
+            // Piece IDs take the form "group.index", such as "3.1". RemoveUnusedTiles rebuilds
             // this same form from the navigation URI.
             var TileId = string.Format("{0}.{1}", TileGroupId, index);
 
@@ -412,7 +412,7 @@ namespace CustomTiles
         /// <summary>
         /// Deletes tile images and stored actions that no longer belong to a pinned tile.
         /// </summary>
-        public static void RemovedUnusedTiles()
+        public static void RemoveUnusedTiles()
         {
             var foundTile = new System.Collections.Generic.Dictionary<string, bool>();
             foreach (ShellTile item in ShellTile.ActiveTiles)

@@ -47,7 +47,7 @@ namespace CustomTiles
         /// <summary>
         /// Reads a stored value. If the key is missing, it returns defaultValue.
         /// </summary>
-        public T GetMacro<T>(T defaultValue, string storageName)
+        public T GetSetting<T>(T defaultValue, string storageName)
         {
             T setting = defaultValue;
             if (!IsolatedStorageSettings.ApplicationSettings.TryGetValue(storageName, out setting))
@@ -61,7 +61,7 @@ namespace CustomTiles
         /// Adds or replaces a stored value, then raises change notification under the storage key
         /// name.
         /// </summary>
-        public void SetMacro<T>(T newValue, string storageName)
+        public void SetSetting<T>(T newValue, string storageName)
         {
             if (!IsolatedStorageSettings.ApplicationSettings.Contains(storageName))
             {
@@ -80,10 +80,10 @@ namespace CustomTiles
         /// </summary>
         public Dictionary<string, TileAction> ActionsDictionary
         {
-            get { return GetMacro<Dictionary<string, TileAction>>(null, "ActionsDictionary"); }
+            get { return GetSetting<Dictionary<string, TileAction>>(null, "ActionsDictionary"); }
             set
             {
-                SetMacro<Dictionary<string, TileAction>>(value, "ActionsDictionary");
+                SetSetting<Dictionary<string, TileAction>>(value, "ActionsDictionary");
                 IsolatedStorageSettings.ApplicationSettings.Save();
             }
         }

@@ -114,7 +114,7 @@ namespace CustomTiles.Tests
             HelperFunctions.SaveAction("0", new TileAction { Action = ActionType.SendSMS });
             HelperFunctions.SaveAction("3", new TileAction());
             HelperFunctions.SaveAction("4", new TileAction());
-            HelperFunctions.RemovedUnusedTiles();
+            HelperFunctions.RemoveUnusedTiles();
             Assert.Equal(new[] { "0.0.b.jpg", "0.0.jpg" }, Directory.GetFiles(ShellContent(phone, "")).Select(Path.GetFileName).OrderBy(name => name));
             Assert.Equal(new[] { "0", "3" }, App.Settings.ActionsDictionary.Keys.OrderBy(key => key));
             Assert.Equal(ActionType.DialNumber, App.Settings.ActionsDictionary["0"].Action);
