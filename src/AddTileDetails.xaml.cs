@@ -54,13 +54,13 @@ namespace CustomTiles
                 b.Blit(new Rect(0, 0, HelperFunctions.TileSize, HelperFunctions.TileSize), this.Bitmap, SourceImageRects[i]);
                 b.Invalidate();
 
-                MyListItem var = new MyListItem();
+                MyListItem item = new MyListItem();
                 // Index matches the position in ListOfTiles and SourceImageRects; the pin button's
                 // Tag binds to it.
-                var.Index = i;
-                var.Preview = b;
-                var.ButtonEnabled = true;
-                this.ListOfTiles.Add(var);
+                item.Index = i;
+                item.Preview = b;
+                item.ButtonEnabled = true;
+                this.ListOfTiles.Add(item);
             }
 
             this.List1.ItemsSource = this.ListOfTiles;

@@ -491,60 +491,60 @@ namespace CustomTiles
                 switch (action.Action)
                 {
                     case ActionType.DialNumber:
-                        var s = new PhoneCallTask();
-                        s.PhoneNumber = action.PhoneNumber;
+                        var phoneCall = new PhoneCallTask();
+                        phoneCall.PhoneNumber = action.PhoneNumber;
                         if (!string.IsNullOrEmpty(action.Name))
-                            s.DisplayName = action.Name;
-                        s.Show();
+                            phoneCall.DisplayName = action.Name;
+                        phoneCall.Show();
                         break;
                     case ActionType.ComposeEmail:
-                        var t = new EmailComposeTask();
+                        var email = new EmailComposeTask();
                         if (!string.IsNullOrEmpty(action.Body))
-                            t.Body = action.Body;
+                            email.Body = action.Body;
                         if (!string.IsNullOrEmpty(action.ToEmail))
-                            t.To = action.ToEmail;
+                            email.To = action.ToEmail;
                         if (!string.IsNullOrEmpty(action.EmailSubject))
-                            t.Subject = action.EmailSubject;
-                        t.Show();
+                            email.Subject = action.EmailSubject;
+                        email.Show();
                         break;
                     case ActionType.SearchWeb:
-                        var p = new SearchTask();
-                        p.SearchQuery = action.SearchText;
-                        p.Show();
+                        var search = new SearchTask();
+                        search.SearchQuery = action.SearchText;
+                        search.Show();
                         break;
                     case ActionType.OpenWeb:
-                        var q = new WebBrowserTask();
+                        var browser = new WebBrowserTask();
                         // RelativeOrAbsolute accepts the stored text even when it has no scheme;
                         // the browser then gets it as an http address.
-                        q.Uri = new Uri(action.OpenUrl, UriKind.RelativeOrAbsolute);
-                        if (!q.Uri.IsAbsoluteUri) q.Uri = new Uri("http://" + action.OpenUrl);
-                        q.Show();
+                        browser.Uri = new Uri(action.OpenUrl, UriKind.RelativeOrAbsolute);
+                        if (!browser.Uri.IsAbsoluteUri) browser.Uri = new Uri("http://" + action.OpenUrl);
+                        browser.Show();
                         break;
                     case ActionType.SendSMS:
-                        var r = new SmsComposeTask();
-                        r.To = action.PhoneNumber;
-                        r.Body = action.Body;
-                        r.Show();
+                        var sms = new SmsComposeTask();
+                        sms.To = action.PhoneNumber;
+                        sms.Body = action.Body;
+                        sms.Show();
                         break;
                     case ActionType.WifiSettings:
-                        var a = new ConnectionSettingsTask();
-                        a.ConnectionSettingsType = ConnectionSettingsType.WiFi;
-                        a.Show();
+                        var wifiSettings = new ConnectionSettingsTask();
+                        wifiSettings.ConnectionSettingsType = ConnectionSettingsType.WiFi;
+                        wifiSettings.Show();
                         break;
                     case ActionType.BluetoothSettings:
-                        var b = new ConnectionSettingsTask();
-                        b.ConnectionSettingsType = ConnectionSettingsType.Bluetooth;
-                        b.Show();
+                        var bluetoothSettings = new ConnectionSettingsTask();
+                        bluetoothSettings.ConnectionSettingsType = ConnectionSettingsType.Bluetooth;
+                        bluetoothSettings.Show();
                         break;
                     case ActionType.AirplaneModeSettings:
-                        var c = new ConnectionSettingsTask();
-                        c.ConnectionSettingsType = ConnectionSettingsType.AirplaneMode;
-                        c.Show();
+                        var airplaneModeSettings = new ConnectionSettingsTask();
+                        airplaneModeSettings.ConnectionSettingsType = ConnectionSettingsType.AirplaneMode;
+                        airplaneModeSettings.Show();
                         break;
                     case ActionType.CellularSettings:
-                        var d = new ConnectionSettingsTask();
-                        d.ConnectionSettingsType = ConnectionSettingsType.Cellular;
-                        d.Show();
+                        var cellularSettings = new ConnectionSettingsTask();
+                        cellularSettings.ConnectionSettingsType = ConnectionSettingsType.Cellular;
+                        cellularSettings.Show();
                         break;
                     case ActionType.NoAction:
                         break;
