@@ -20,9 +20,8 @@ namespace CustomTiles
             // page markup set it; the page still opens.
             try
             {
-                string AssemblyName = System.Reflection.Assembly.GetExecutingAssembly().FullName;
-                var assemblyVersion = (new System.Reflection.AssemblyName(AssemblyName)).Version;
-                var version = assemblyVersion.ToString();
+                string assemblyName = Assembly.GetExecutingAssembly().FullName;
+                var version = new AssemblyName(assemblyName).Version.ToString();
                 AppVersion.Text = string.Format(CustomTiles.resources.CTResource.STRX_VERSION, version);
             }
             catch (Exception)

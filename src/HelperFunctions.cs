@@ -84,9 +84,9 @@ namespace CustomTiles
             out Rect[] SourceImageRects,
             out Rect[] destinationTileRects, bool TrimSpace)
         {
-            // Integer division would give 0 or 1 for most photos, so both sides are cast to double
+            // Integer division would give 0 or 1 for most photos, so the width is cast to double
             // first.
-            var aspectRatio = ((double)bmp.PixelWidth) / ((double)bmp.PixelHeight);
+            var aspectRatio = (double)bmp.PixelWidth / bmp.PixelHeight;
 
             Rect sourceRect;
             GetRectForTile(layout, out sourceRect, out destinationTileRects);
@@ -273,9 +273,7 @@ namespace CustomTiles
             {
                 srcImg.SetSource(s);
                 s.Seek(0, SeekOrigin.Begin);
-                var bi = new WriteableBitmap(srcImg);
-
-                return bi;
+                return new WriteableBitmap(srcImg);
             }
         }
 
@@ -474,7 +472,7 @@ namespace CustomTiles
         {
             var dict = App.Settings.ActionsDictionary;
             if (dict == null) dict = new System.Collections.Generic.Dictionary<string, TileAction>();
-            if (dict.ContainsKey(ID)) return; ;
+            if (dict.ContainsKey(ID)) return;
             dict.Add(ID, action);
             App.Settings.ActionsDictionary = dict;
         }

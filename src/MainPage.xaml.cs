@@ -19,7 +19,7 @@ namespace CustomTiles
 
             // The picker index and the TileLayouts values are assumed to line up one to one; the
             // cast keeps this in both directions.
-            LayoutsList.SelectedIndex = (int)(App.Settings.Layout);
+            LayoutsList.SelectedIndex = (int)App.Settings.Layout;
 
             DataContext = App.Settings;
             // Loaded can fire again on return from another page; this flag keeps the tile action
@@ -67,7 +67,7 @@ namespace CustomTiles
             // is set.
             if (LayoutsList != null)
             {
-                App.Settings.Layout = (TileLayouts)(LayoutsList.SelectedIndex);
+                App.Settings.Layout = (TileLayouts)LayoutsList.SelectedIndex;
                 InitializePreview();
             }
         }
@@ -81,7 +81,7 @@ namespace CustomTiles
         {
             // The query flag tells the photo page to store its pick as the background photo, not
             // the tile photo.
-            NavigationService.Navigate(new Uri("/SelectPhoto.xaml" + "?Background=true", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/SelectPhoto.xaml?Background=true", UriKind.Relative));
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace CustomTiles
             BrowseWeb.Visibility = System.Windows.Visibility.Collapsed;
             SendSMS.Visibility = System.Windows.Visibility.Collapsed;
 
-            switch ((ActionType)(TileActionList.SelectedIndex))
+            switch ((ActionType)TileActionList.SelectedIndex)
             {
                 case ActionType.DialNumber:
                     DialNumber.Visibility = System.Windows.Visibility.Visible;
@@ -216,7 +216,7 @@ namespace CustomTiles
             // Cleared first so a "no action" pick, or a refused one, never leaves an action from
             // an earlier pin.
             App.Settings.Action = null;
-            switch ((ActionType)(TileActionList.SelectedIndex))
+            switch ((ActionType)TileActionList.SelectedIndex)
             {
                 case ActionType.NoAction:
                     break;
