@@ -427,11 +427,11 @@ namespace CustomTiles
                     if (!foundTile.ContainsKey(s)) foundTile.Add(s, true);
                 }
             }
-            using (var f = IsolatedStorageFile.GetUserStoreForApplication())
+            using (var store = IsolatedStorageFile.GetUserStoreForApplication())
             {
-                if (f != null)
+                if (store != null)
                 {
-                    string[] files = f.GetFileNames("/Shared/ShellContent/*.*");
+                    string[] files = store.GetFileNames("/Shared/ShellContent/*.*");
                     foreach (var fileName in files)
                     {
                         string s1 = fileName;
@@ -442,7 +442,7 @@ namespace CustomTiles
                         else if (s1.Contains(".jpg"))
                             s1 = s1.Replace(".jpg", "");
                         if (!foundTile.ContainsKey(s1))
-                            f.DeleteFile("/Shared/ShellContent/" + fileName);
+                            store.DeleteFile("/Shared/ShellContent/" + fileName);
                     }
                 }
                 if (App.Settings.ActionsDictionary != null)
