@@ -272,7 +272,6 @@ namespace CustomTiles
             using (s)
             {
                 srcImg.SetSource(s);
-                s.Seek(0, SeekOrigin.Begin);
                 return new WriteableBitmap(srcImg);
             }
         }

@@ -96,7 +96,6 @@ namespace CustomTiles
                     using (s)
                     {
                         bm.SetSource(s);
-                        s.Seek(0, SeekOrigin.Begin);
                         return bm;
                     }
                 }
